@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using Assets.Scripts;
 using Assets.Scripts.World;
-using Assets.Scripts.Environment;
+using Assets.Scripts.Common.Environment;
 
 
 /// <summary>

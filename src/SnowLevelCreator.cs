@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using Assets.Scripts;
 using Assets.Scripts.World;
-using Assets.Scripts.Environment;
+using Assets.Scripts.Common.Environment;
 
 public class SnowLevelCreator : BaseWorldCreator {
 

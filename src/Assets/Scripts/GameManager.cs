@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Base;
 using Assets.Scripts.Common;
 using Assets.Scripts.Common.Environment;
 using Assets.Scripts.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lormeria.Common.Statistics;
 using Assets.Scripts.Common;
 
 namespace Assets.Scripts.UI

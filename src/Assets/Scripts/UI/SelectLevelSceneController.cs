@@ -1,5 +1,4 @@
 using Assets.Scripts.Common;
-using Assets.Scripts.Lormeria.Common;
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -576,7 +576,7 @@ namespace Assets.Scripts.World
         {
             try
             {
-                if (GameManager.instance.Settings.Difficulty == GameSettings.GameDifficulty.Easy)
+                if (GameManager.instance.Settings.Difficulty == Common.Difficulties.Easy)
                     return;
             }
             catch (Exception) { return; }

@@ -11,7 +11,7 @@ namespace Assets.Scripts.Common.Environment
     {
         public WebRequest Create(Uri uri)
         {
-            return new HttpWebRequest(uri);
+            return WebRequest.CreateDefault(uri);
         }
     }
 }
