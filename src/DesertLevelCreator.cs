@@ -27,9 +27,8 @@ public class DesertLevelCreator : BaseWorldCreator
     }
     private void CreateCactus(Vector3 position)
     {
-        // The upper bound is exclusive for ints, so the last LandPrefabs entry is never chosen and
-        // a single-entry list always gives index 0.
-        int index = Random.Range(0, LandPrefabs.Count - 1);
+        // The upper bound is exclusive for ints, so every LandPrefabs entry can be chosen.
+        int index = Random.Range(0, LandPrefabs.Count);
         float scale = 1.0f;
         var tree = Instantiate(LandPrefabs[index], position, Quaternion.identity) as GameObject;
         tree.transform.localScale = new Vector3(scale, scale, scale);

@@ -28,8 +28,8 @@ public class ForestLevelCreator : BaseWorldCreator
 
     private void CreateTree(Vector3 position)
     {
-        // As in the desert, the last prefab in LandPrefabs is never picked.
-        int index = Random.Range(0, LandPrefabs.Count - 1);
+        // As in the desert, any prefab in LandPrefabs can be picked.
+        int index = Random.Range(0, LandPrefabs.Count);
         float scale = Random.Range(0.3f, 0.5f);
         var tree = Instantiate(LandPrefabs[index], position, Quaternion.identity) as GameObject;
         tree.transform.localScale = new Vector3(scale, scale, scale);

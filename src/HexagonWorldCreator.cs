@@ -42,6 +42,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 	
 	private void Awake()
 	{
+		CreatePlayer();
 		CreateWay();
 	}
 	
@@ -174,9 +175,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 	
 	private void ForwardToRight(int i) {
 		_position.z += stepZLeftRight;
-		// This subtracts stepX just like ForwardToLeft, so both bend entries shift the path in the
-		// same x direction.
-		_position.x -= stepX;		
+		_position.x += stepX;		
 		
 		if (i == MAX_LENGTH) {
 			_position.z += stepZ * 2;
@@ -317,24 +316,22 @@ public class HexagonWorldCreator : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Places a 3 by 3 grid of gold coins. It overwrites _position.y and x and adds 3 to z, and
-	/// this carries into the next tile's position. levelCoins is never read.
+	/// Places a 3 by 3 grid of gold coins at height 1, in three rows ahead of the tile and three
+	/// columns across it; the path cursor is left as it is. levelCoins is never read.
 	/// </summary>
 	void CreateCoins()
 	{
 		float levelCoins = 10;
-		_position.y = + 1;
+		var position = _position;
+		position.y = + 1;
 		for(int j = 0; j < 3; j++)
 		{
-			// x is reset to 0 on each row and i is added cumulatively, so the x values are -1, -1,
-			// 0, not -1, 0, 1.
-			_position.x = 0;
-			_position.z +=  1;
+			position.z +=  1;
 			for (int i = -1; i < 2; i++)
 			{
-				_position.x += i;
+				position.x = _position.x + i;
 				
-				var goldCoins = Instantiate(GoldCoinPrefab, _position, GoldCoinPrefab.transform.rotation) as GameObject;
+				var goldCoins = Instantiate(GoldCoinPrefab, position, GoldCoinPrefab.transform.rotation) as GameObject;
 			}
 		}
 	}
@@ -356,11 +353,11 @@ public class HexagonWorldCreator : MonoBehaviour {
 				r = UnityEngine.Random.value;
 				if(r < 0.33f)
 				{
-					// Uses the y and z that CreateCoins left behind, so every box in the group
-					// shares one z. It also overwrites _position.x, which the next tile then
-					// inherits.
-					_position.x = k * 2;
-					var box = Instantiate(BoxPrefab, _position, BoxPrefab.transform.rotation) as GameObject;
+					// Every box in the group shares the tile's y and z; the path cursor is left as
+					// it is.
+					var position = _position;
+					position.x = _position.x + k * 2;
+					var box = Instantiate(BoxPrefab, position, BoxPrefab.transform.rotation) as GameObject;
 				}
 			}
 		}

@@ -352,10 +352,20 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
-        /// <summary>The data folder: UNITY_PERSISTENT_DATA_PATH, else a folder in the user's local data.</summary>
-        public static string persistentDataPath { get; internal set; } =
-            System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH")
+        private static string _dataPath = System.Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH")
             ?? Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "RunnerGame");
+
+        /// <summary>The data folder, made when first asked for: UNITY_PERSISTENT_DATA_PATH, else a
+        /// folder in the user's local data.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                Directory.CreateDirectory(_dataPath);
+                return _dataPath;
+            }
+            internal set => _dataPath = value;
+        }
 
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
@@ -402,7 +412,6 @@ namespace UnityEngine
         private static void Set(string key, string type, string value)
         {
             Values()[key] = new[] { type, value };
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonSerializer.Serialize(_values));
         }
 

@@ -70,9 +70,8 @@ namespace Assets.Scripts
         }
         public void UnlockAchievements(int score, int goal, string id)
         {
-            // Unlocks only when the value is strictly above the goal, so exactly 50 points does
-            // not unlock the first one.
-            if (score > goal && PlayGamesPlatform.Instance.IsAuthenticated())
+            // Unlocks once the value reaches the goal, so exactly 50 points unlocks the first one.
+            if (score >= goal && PlayGamesPlatform.Instance.IsAuthenticated())
             {/*Откроем достижение*/            
             PlayGamesPlatform.Instance.ReportProgress(id, 100.0f, delegate(bool success) {
                 });}
@@ -93,6 +92,7 @@ namespace Assets.Scripts
         }
         public void UpdateScore(int points, int level)
         {
+            CheckAchievements(points, level);
             // A difficulty other than the three listed reports nothing.
             if (Settings.Difficulty == Difficulties.Normal)
             {

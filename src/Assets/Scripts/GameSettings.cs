@@ -160,7 +160,7 @@ namespace Assets.Scripts
             }
             catch (Exception)
             {
-                SoundMode = SoundMode.SoundOn;
+                MusicMode = SoundMode.SoundOn;
             }
             try
             {
@@ -229,7 +229,7 @@ namespace Assets.Scripts
         /// <summary>
         /// level is 1-based. Within the list, only a higher result replaces the one in memory.
         /// Beyond it, the result is appended at the end, so it lands at index level - 1 only when
-        /// level equals Count + 1. The stored key always gets the result as passed.
+        /// level equals Count + 1. The stored key gets the result kept.
         /// </summary>
         public void UpdateLevelResult(int level, int result)
         {
@@ -238,6 +238,10 @@ namespace Assets.Scripts
                 if (_levelResults[level - 1] < result)
                 {
                     _levelResults[level - 1] = result;
+                }
+                else
+                {
+                    result = _levelResults[level - 1];
                 }
             }
             else

@@ -303,6 +303,8 @@ namespace Assets.Scripts.Common
                     return 17;
                 case Direction.RightHorizontalUp:
                     return 18;
+                case Direction.ForwardUp:
+                    return 19;
                 
             }
             return 0;

@@ -69,6 +69,11 @@ namespace Assets.Scripts.Player
         /// </summary>
         private float height;
         private Vector3 center;
+        /// <summary>
+        /// Capsule height and center saved before a slide, restored when it ends.
+        /// </summary>
+        private float slideHeight;
+        private Vector3 slideCenter;
 
         public Vector3 moveDirection;
 
@@ -250,8 +255,10 @@ namespace Assets.Scripts.Player
                 if (_slide)
                     return;
                 SoundManagerController.instance.PlaySound(Sounds.Slide);
-                // The slide divides height and center by three; no code in this controller calls
-                // the restoring branch.
+                // The slide divides height and center by three and ends after slideLimit seconds.
+                slideHeight = _characterController.height;
+                slideCenter = _characterController.center;
+                StartCoroutine(EndSlide());
                 _characterController.height = _characterController.height / 3f;
                 _characterController.center = _characterController.center / 3f;
                 _slide = true;
@@ -259,13 +266,17 @@ namespace Assets.Scripts.Player
             }
             else
             {
-                // Restores from the saved fields, which ScaleCapsuleForSlide itself never fills;
-                // they come from the last jump or death.
-                _characterController.height = height;
-                _characterController.center = center;
+                _characterController.height = slideHeight;
+                _characterController.center = slideCenter;
                 this._animator.speed = 1f;
                 _slide = false;
             }
+        }
+
+        private IEnumerator EndSlide()
+        {
+            yield return new WaitForSeconds(slideLimit);
+            ScaleCapsuleForSlide(false);
         }
         private void ScaleCapsuleForJump(bool jump)
         {
@@ -400,6 +411,7 @@ namespace Assets.Scripts.Player
                 case Direction.ForwardToLeft:
                 case Direction.LeftHorizontal:
                 case Direction.LeftUp:
+                case Direction.LeftHorizontalUp:
                 case Direction.ShortLeftHorizontalLeft:
                 case Direction.ShortLeftHorizontalRight:
                 case Direction.ShortLeftHorizontalCenter:
@@ -409,6 +421,7 @@ namespace Assets.Scripts.Player
                 case Direction.ForwardToRight:
                 case Direction.RightHorizontal:
                 case Direction.RightUp:
+                case Direction.RightHorizontalUp:
                 case Direction.ShortRightHorizontalLeft:
                 case Direction.ShortRightHorizontalRight:
                 case Direction.ShortRightHorizontalCenter:

@@ -11,7 +11,7 @@ namespace Assets.Scripts.UI
     /// start help panel and the reward-video offer; it reads and writes the shared GameManager
     /// state.
     /// </summary>
-    public class GameGUIController : MonoBehaviour
+    public class GameGUIController : MonoBehaviour, IDirectionListener
     {
         public Button PlayButton;
         public Button MenuButton;
@@ -252,10 +252,15 @@ namespace Assets.Scripts.UI
         }
 
         /// <summary>
-        /// Escape and Menu both go to the menu.
+        /// Escape and Menu both go to the menu; a touch on the screen is a tap for the runner.
         /// </summary>
         void Update()
         {
+            if (Input.touchCount > 0 && Input.touches[0].phase == TouchPhase.Began)
+            {
+                _heroController.Tap();
+            }
+
             if (Input.GetKey(KeyCode.Escape))
             {
                 MenuButtonClick();
@@ -265,6 +270,29 @@ namespace Assets.Scripts.UI
             {
                 MenuButtonClick();
             }
+        }
+
+        /// <summary>
+        /// Swipes from the SimpleDirectionGestureController on this object steer the runner.
+        /// </summary>
+        public void onLeft()
+        {
+            _heroController.Left();
+        }
+
+        public void onRight()
+        {
+            _heroController.Right();
+        }
+
+        public void onUp()
+        {
+            _heroController.Jump();
+        }
+
+        public void onDown()
+        {
+            _heroController.Slide();
         }
 
         public void ShowDeadText()

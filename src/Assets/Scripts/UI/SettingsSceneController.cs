@@ -106,9 +106,8 @@ namespace Assets.Scripts.UI
 
         public override void onLeft()
         {
-            // Calls the base handler directly, so a left swipe starts play without the
-            // SaveSettings done by the PlayButtonClick override; changes stay only in memory.
-            base.PlayButtonClick();
+            // Starts play as the Play button does, saving the settings first.
+            PlayButtonClick();
         }
 
         public override void onRight()

@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Assets.Scripts.UI
 {
     /// <summary>
-    /// Turns the first touch into one direction per gesture and sends it to the SceneController on
-    /// the same GameObject.
+    /// Turns the first touch into one direction per gesture and sends it to the IDirectionListener
+    /// on the same GameObject.
     /// </summary>
     public class SimpleDirectionGestureController : MonoBehaviour
     {
@@ -19,9 +19,9 @@ namespace Assets.Scripts.UI
 
         void Start()
         {
-            // If the object has no SceneController this stays null and a completed swipe will
+            // If the object has no IDirectionListener this stays null and a completed swipe will
             // throw.
-            directionListener = GetComponent<SceneController>();
+            directionListener = GetComponent<IDirectionListener>();
         }
 
         void Update()

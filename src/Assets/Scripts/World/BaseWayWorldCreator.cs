@@ -112,9 +112,7 @@ namespace Assets.Scripts.World
             }
             catch (Exception)
             {
-                // The fallback takes its rotation from the second prefab, so PlayerPrefabs needs
-                // at least two entries or this throws out of Awake.
-                Instantiate(PlayerPrefabs[0], new Vector3(0, 0, 0), PlayerPrefabs[1].transform.rotation);
+                Instantiate(PlayerPrefabs[0], new Vector3(0, 0, 0), PlayerPrefabs[0].transform.rotation);
             }
         }
         private void CreateWay()

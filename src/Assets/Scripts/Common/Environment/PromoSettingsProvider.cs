@@ -47,7 +47,8 @@ namespace Assets.Scripts.Common.Environment
                 client.DownloadFileCompleted += DownloadFileCompleted;
                 // Overwrites settings.xml; LoadSetting runs when the download ends, whether or not
                 // it succeeded.
-                client.DownloadFileAsync(new Uri(FILE_LINK), filePath);
+                // The PROMO_SETTINGS_URL setting, where given, points the download elsewhere.
+                client.DownloadFileAsync(new Uri(System.Environment.GetEnvironmentVariable("PROMO_SETTINGS_URL") ?? FILE_LINK), filePath);
             }
             else
             {
