@@ -47,9 +47,7 @@ namespace Play
         public static Text Label(Transform parent, string name, string key)
         {
             var text = Obj(name, parent, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
-            text.text = key;
-            text.fontSize = 40;
-            text.gameObject.AddComponent<LabelController>();
+            Localize(text, key);
             return text;
         }
 
@@ -233,6 +231,7 @@ namespace Play
             Button(screen.transform, "Close", "Close", screen, nameof(EndGameSceneController.CloseButtonClick));
         }
 
+        /// <summary>Makes the text a label: its typed value is the key.</summary>
         private static void Localize(Text text, string key)
         {
             text.text = key;
