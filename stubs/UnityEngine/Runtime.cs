@@ -102,14 +102,20 @@ namespace UnityEngine
             Time.Advance();
             Input.SetFrame(_nextKeys.ToArray(), _touchFrames.Count > 0 ? _touchFrames.Dequeue() : new Touch[0]);
             _nextKeys.Clear();
-            var behaviours = SceneObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.awoken).ToList();
-            foreach (var b in behaviours.Where(Runs).ToList())
+            // Start, also for what an earlier Start instantiates, before the frame's first Update.
+            List<MonoBehaviour> behaviours, unstarted;
+            do
             {
-                if (b.started || !Runs(b)) continue;
-                b.started = true;
-                Call(b, "Start");
-            }
+                behaviours = SceneObjects().Where(g => g.activeInHierarchy)
+                    .SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.awoken).ToList();
+                unstarted = behaviours.Where(b => !b.started && Runs(b)).ToList();
+                foreach (var b in unstarted)
+                {
+                    if (b.started || !Runs(b)) continue;
+                    b.started = true;
+                    Call(b, "Start");
+                }
+            } while (unstarted.Count > 0);
             if (Time.deltaTime > 0)
             {
                 Each(behaviours, "FixedUpdate");
