@@ -67,6 +67,8 @@ namespace Assets.Scripts.Common
             _smallMaterial.mainTextureScale=new Vector2(0.8f,2f);
             RenderSettings.skybox = SkyBoxMaterials[GameManager.instance.Score.Level % SkyBoxMaterials.Count];
             _tiles = new List<GameObject>();
+            // The tiles add their coins to the level maximum, which starts from nothing.
+            GameManager.instance.Score.CurrentLevelMaxPoint = 0;
             _prefabPool = new PrefabPool();
             _currentCoinPrefab = CoinsPrefabs[GameManager.instance.Score.Level % CoinsPrefabs.Count];
             // Road length grows with level: 50 up to level 10, 55 for 11-20, 65 for 21-30 and 70
