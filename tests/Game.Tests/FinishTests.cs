@@ -76,6 +76,8 @@ namespace Game.Tests
             Assert.Contains("== NextLevel ==", Screen);
             Do("wait 0.1");
             Assert.StartsWith("== Game ==\nlevel 2, state NotStart", Screen);
+            // The new road's maximum counts its own coins only.
+            Assert.Equal(GameObject.FindGameObjectsWithTag(ItemTags.CoinItem).Length, GameManager.instance.Score.CurrentLevelMaxPoint);
 
             // Saved: level 2 reached, the high score, and one star for level 1 (over 20 percent only).
             Restart();
