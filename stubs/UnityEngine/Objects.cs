@@ -87,8 +87,6 @@ namespace UnityEngine
             if (Live && wasActive && !activeInHierarchy) EngineHost.Deactivate(this);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         /// <summary>Adds the component and those its [RequireComponent] attributes ask for.</summary>
@@ -137,9 +135,7 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
-        public bool CompareTag(string t) => gameObject.tag == t;
     }
 
     public class Behaviour : Component
@@ -261,13 +257,9 @@ namespace UnityEngine
             if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
         }
 
-        public Transform GetChild(int index) => children[index];
-
         /// <summary>The direct child of that name, or null.</summary>
         public Transform FindChild(string childName) =>
             children.FirstOrDefault(c => !c.gameObject.destroyed && c.gameObject.name == childName);
-
-        public Transform Find(string childName) => FindChild(childName);
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 

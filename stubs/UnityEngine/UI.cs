@@ -8,8 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public abstract class UnityEventBase
     {
         private sealed class PersistentCall
@@ -52,28 +50,12 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        private readonly List<UnityAction> _listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) => _listeners.Add(call);
-
-        public void Invoke()
-        {
-            InvokePersistent(null);
-            foreach (var l in _listeners.ToList()) l();
-        }
+        public void Invoke() => InvokePersistent(null);
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        private readonly List<Action<T0>> _listeners = new List<Action<T0>>();
-
-        public void AddListener(Action<T0> call) => _listeners.Add(call);
-
-        public void Invoke(T0 arg)
-        {
-            InvokePersistent(arg);
-            foreach (var l in _listeners.ToList()) l(arg);
-        }
+        public void Invoke(T0 arg) => InvokePersistent(arg);
     }
 }
 
