@@ -1,7 +1,7 @@
 namespace Assets.Scripts.World
 {
     /// <summary>
-    /// Kind of a road piece; the first nineteen follow the tile prefab order of
+    /// Kind of a road piece; the first twenty, up to ForwardUp, follow the tile prefab order of
     /// WorldManager.GetPrefabIndex.
     /// </summary>
     public enum Direction
