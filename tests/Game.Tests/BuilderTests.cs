@@ -222,6 +222,27 @@ namespace Game.Tests
             Start(nameof(BaseWayWorldCreator));
             Assert.NotEmpty(Pieces());
             Assert.Empty(Clones("BarriersPrefab", 12));
+            AssertStepBlocks();
+            // On Easy, a seed whose 90-piece road climbs past eleven steps, where the summed
+            // height falls just short of whole steps.
+            GameManager.instance.Score.Level = 12;
+            UnityEngine.Random.Generator = new System.Random(7);
+            Start(nameof(BaseWayWorldCreator));
+            Assert.Contains(Pieces(), p => p.transform.position.y > 11 * 0.914f - 1e-3f);
+            AssertStepBlocks();
+        }
+
+        /// <summary>Under every piece but a climb, one step block per step of its height, from 0.31
+        /// up, 0.914 apart.</summary>
+        private static void AssertStepBlocks()
+        {
+            var blocks = Clones("StepBlockPrefab");
+            var pieces = Pieces();
+            Assert.All(pieces, p => Assert.Equal(
+                Enumerable.Range(0, Kind(p).EndsWith("Up") ? 0 : (int)Math.Round(p.transform.position.y / 0.914f)).Select(k => Math.Round(0.31 + 0.914 * k, 2)),
+                blocks.Where(b => b.transform.position.x == p.transform.position.x && b.transform.position.z == p.transform.position.z)
+                    .Select(b => Math.Round(b.transform.position.y, 2)).OrderBy(y => y)));
+            Assert.Equal(blocks.Count, pieces.Sum(p => Kind(p).EndsWith("Up") ? 0 : (int)Math.Round(p.transform.position.y / 0.914f)));
         }
 
         [Fact]

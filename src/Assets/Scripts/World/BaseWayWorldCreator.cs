@@ -191,13 +191,14 @@ namespace Assets.Scripts.World
         }
 
         /// <summary>
-        /// Fills the gap under a raised piece with a column of blocks, one per full stepY of
-        /// height, e.g. y = 2.742 gives 3 blocks; at ground level none are made.
+        /// Fills the gap under a raised piece with a column of blocks, one per stepY of height,
+        /// e.g. y = 2.742 gives 3 blocks; at ground level none are made. The height is a sum of
+        /// stepY, so it is rounded to whole steps.
         /// </summary>
         private void CreateStepBlock()
         {         
             var h = _position.y / stepY;
-            int i = (int)h;
+            int i = (int)Math.Round(h);
             Vector3 p = new Vector3(_position.x, 0.31f, _position.z);
             for (int k = 0; k < i; k++)
             {
