@@ -238,11 +238,13 @@ namespace Game.Tests
         {
             var blocks = Clones("StepBlockPrefab");
             var pieces = Pieces();
+            int Steps(GameObject p) => Kind(p).EndsWith("Up") ? 0 : (int)Math.Round(p.transform.position.y / 0.914f);
             Assert.All(pieces, p => Assert.Equal(
-                Enumerable.Range(0, Kind(p).EndsWith("Up") ? 0 : (int)Math.Round(p.transform.position.y / 0.914f)).Select(k => Math.Round(0.31 + 0.914 * k, 2)),
+                Enumerable.Range(0, Steps(p)).Select(k => Math.Round(0.31 + 0.914 * k, 2)),
                 blocks.Where(b => b.transform.position.x == p.transform.position.x && b.transform.position.z == p.transform.position.z)
                     .Select(b => Math.Round(b.transform.position.y, 2)).OrderBy(y => y)));
-            Assert.Equal(blocks.Count, pieces.Sum(p => Kind(p).EndsWith("Up") ? 0 : (int)Math.Round(p.transform.position.y / 0.914f)));
+            // And none anywhere else.
+            Assert.Equal(pieces.Sum(Steps), blocks.Count);
         }
 
         [Fact]
