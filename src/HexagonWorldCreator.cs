@@ -353,10 +353,11 @@ public class HexagonWorldCreator : MonoBehaviour {
 				r = UnityEngine.Random.value;
 				if(r < 0.33f)
 				{
-					// Every box in the group shares the tile's y and z; the path cursor is left as
-					// it is.
+					// Three rows 2 apart from the tile's z, three columns 2 apart across it, at the
+					// tile's y; the path cursor is left as it is.
 					var position = _position;
 					position.x = _position.x + k * 2;
+					position.z = _position.z + j * 2;
 					var box = Instantiate(BoxPrefab, position, BoxPrefab.transform.rotation) as GameObject;
 				}
 			}

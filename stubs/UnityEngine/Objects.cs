@@ -161,6 +161,9 @@ namespace UnityEngine
         /// <summary>Starts the coroutine method of this name, public or not.</summary>
         public Coroutine StartCoroutine(string methodName) =>
             StartCoroutine((IEnumerator)EngineHost.FindMethod(GetType(), methodName).Invoke(this, null));
+
+        /// <summary>Drops this behaviour's coroutines, so none of them runs again.</summary>
+        public void StopAllCoroutines() => coroutines.Clear();
     }
 
     public class Transform : Component, IEnumerable

@@ -109,8 +109,9 @@ namespace Game.Tests
             Assert.Equal("PlayerPrefabs2(Clone)", runner.name);
             Near(new Vector3(0, 0.02f, 0), runner.transform.position);
             AssertRoadAndCoins(maxZ, 0);
-            // The first 11 coins count 2, every later one 1.
-            Assert.Equal(11 * 2 + 49, GameManager.instance.Score.CurrentLevelMaxPoint);
+            // Gold coins count 2, silver ones 1: 34 gold, 26 silver.
+            Assert.Equal(2 * Clones("GoldCoinPrefab").Count + Clones("SilverCoinPrefab").Count, GameManager.instance.Score.CurrentLevelMaxPoint);
+            Assert.Equal(94, GameManager.instance.Score.CurrentLevelMaxPoint);
             var lives = Clones("LiveItemPrefab").Select(l => l.transform.position).ToList();
             Assert.Equal(3, lives.Count);
             Assert.All(lives, l => Assert.Equal(0.7f, l.y));
@@ -272,16 +273,19 @@ namespace Game.Tests
             Assert.Equal(9 * tiles.Count, coins.Count);
             Assert.All(tiles.SelectMany(t => from row in new[] { 1, 2, 3 } from column in new[] { -1, 0, 1 } select t.transform.position + new Vector3(column, 1, row)),
                 spot => Assert.Contains(coins, c => (c - spot).magnitude < 1e-3f));
-            // Boxes only by straight tiles 4, 9, 14..., level with them and 2 apart across them.
+            // Boxes only by straight tiles 4, 9, 14..., level with them, in rows and columns 2 apart
+            // from them, none on another.
             var boxes = Clones("BoxPrefab");
             Assert.NotEmpty(boxes);
             Assert.All(boxes, b =>
             {
-                var tile = tiles.Single(t => t.transform.position.z == b.transform.position.z);
-                Assert.True(Index(tile) % 5 == 4 && Kind(tile) == "Forward", tile.name);
-                var across = b.transform.position - tile.transform.position;
-                Assert.Contains(new[] { -2f, 0f, 2f }, x => Math.Abs(across.x - x) < 1e-3f && across.y == 0);
+                var tile = tiles.Where(t => Index(t) % 5 == 4 && Kind(t) == "Forward").Single(t => Math.Abs(t.transform.position.x - b.transform.position.x) <= 2.001f
+                    && b.transform.position.z - t.transform.position.z is >= -1e-3f and <= 4.001f);
+                var offset = b.transform.position - tile.transform.position;
+                Assert.Contains(new[] { -2f, 0f, 2f }, x => Math.Abs(offset.x - x) < 1e-3f && offset.y == 0);
+                Assert.Contains(new[] { 0f, 2f, 4f }, z => Math.Abs(offset.z - z) < 1e-3f);
             });
+            Assert.Equal(boxes.Count, boxes.Select(b => b.transform.position).Distinct().Count());
         }
     }
 }

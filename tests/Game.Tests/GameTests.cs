@@ -237,6 +237,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARunnerDeadMidSlideRespawnsWithItsFullCapsule()
+        {
+            Start();
+            Do("click Play", "click Start");
+            var capsule = Runner.GetComponent<CharacterController>();
+            var (height, center) = (capsule.height, capsule.center);
+            // The slide would have ended while the runner lay dead.
+            Do("swipe left", "wait 0.6", "swipe left", "swipe down", "wait 1.5", "click Watch", "wait 2", "tap");
+            Assert.DoesNotContain("DeadText", Screen);
+            Assert.Equal(height, capsule.height);
+            Assert.Equal(center, capsule.center);
+        }
+
+        [Fact]
         public void ClosingTheOfferAnUnfinishedVideoOrNoVideoEndTheGame()
         {
             Start();

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Assets.Scripts;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +43,19 @@ namespace Game.Tests
             Assert.DoesNotContain("sound: Click", Output.ToString());
         }
 
+        [Fact]
+        public void ASecondGameManagerPutsItselfAwayWithoutStartingAnythingAgain()
+        {
+            Start();
+            var manager = GameManager.instance;
+            var before = Output.ToString().Length;
+            UnityEngine.Object.Instantiate(manager.gameObject);
+            Do("wait 0.1");
+            Assert.Same(manager, GameManager.instance);
+            Assert.Single(EngineHost.SceneRoots(), g => g.GetComponent<GameManager>() != null);
+            Assert.Equal("", Output.ToString().Substring(before).Split("\n== ")[0].Trim());
+        }
+
         // ---- 2. the Start screen ----
 
         [Fact]
@@ -64,16 +78,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EscapeOpensTheMenuAndTheMenuKeyOpensItAndQuits()
+        public void EscapeAndTheMenuKeyOpenTheMenu()
         {
-            Start();
-            Do("key Escape");
-            AssertScene("Settings");
-            Assert.DoesNotContain("quit", Output.ToString());
-            Restart();
-            Do("key Menu");
-            AssertScene("Settings");
-            Assert.Contains("quit", Output.ToString());
+            foreach (var key in new[] { "key Escape", "key Menu" })
+            {
+                Restart();
+                Do(key);
+                AssertScene("Settings");
+                Assert.DoesNotContain("quit", Output.ToString());
+            }
         }
 
         // ---- 3. Settings ----
@@ -289,6 +302,12 @@ namespace Game.Tests
             Restart("Game");
             Do("click Pause", "swipe up");
             AssertScene("EndGame");
+            // Left resumes as the Resume button does.
+            Restart("Game");
+            Do("click Start", "click Pause", "swipe left");
+            Assert.Contains("state Running", Screen);
+            Assert.DoesNotContain("PlayButton", Screen);
+            Assert.Equal(2, Count("audio: play MusicManager", Output.ToString()));
             Assert.DoesNotContain("exception:", Output.ToString());
         }
 

@@ -184,6 +184,12 @@ namespace Game.Tests
             Assert.Contains("text AppText3: \"Sky Jumper\"", Screen);
             Do("click AppButton3");
             Assert.Equal("url: market://details?id=com.example.skyjumper", LastLine);
+
+            // A disabled first app leaves the modal panel, which offers it, hidden.
+            SavePromo(xml => xml.Replace("\"Runner Deluxe\" enabled=\"true\"", "\"Runner Deluxe\" enabled=\"false\""));
+            Restart("EndGame");
+            Assert.DoesNotContain("CloseButton", Screen);
+            Assert.Contains("text AppText2: \"Tile Puzzle\"", Screen);
         }
 
         [Fact]
@@ -259,7 +265,7 @@ namespace Game.Tests
             Assert.Contains("analytics: screen com.example.princesstemplerun EndGame", output);
             Assert.Contains("exception: InvalidOperationException: broken script (in Faulty)", output);
             var sent = Assert.Single(output.Split('\n'), l => l.StartsWith("analytics: exception"));
-            Assert.Contains("Faulty.Start()", sent);
+            Assert.Contains("InvalidOperationException: broken script", sent);
         }
     }
 }

@@ -39,16 +39,16 @@ namespace Assets.Scripts
                 gameObject.GetComponent<MeshRenderer>().enabled = false;
                 gameObject.GetComponent<Collider>().enabled = false;
                 ShowHitEffect(other.gameObject.transform.position + new Vector3(0, 1.5f, 0));
+                if (gameObject.tag == ItemTags.LiveItem)
+                {
+                    GameManager.instance.Score.IncreaseLive();
+                }
+                else
+                {
+                    GameManager.instance.Score.IncreasePoints();
+                }
+                destroy = true;
             }
-            if (gameObject.tag == ItemTags.LiveItem)
-            {
-                GameManager.instance.Score.IncreaseLive();
-            }
-            else
-            {
-                GameManager.instance.Score.IncreasePoints();
-            }
-            destroy = true;
         }
 
         private void ShowHitEffect(Vector3 position)

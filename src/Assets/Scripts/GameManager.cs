@@ -42,7 +42,10 @@ namespace Assets.Scripts
             if (instance == null)
                 instance = this;
             else if (instance != this)
+            {
                 Destroy(gameObject);
+                return;
+            }
             //указываем что наш игровой менеджер не должен удаляться при новом запуске сцены в игре
             DontDestroyOnLoad(gameObject);
             // Registers a custom creator for http requests before the promo settings download
@@ -144,7 +147,7 @@ namespace Assets.Scripts
         {
             if (type == LogType.Exception)
             {
-                exceptionMsg = stackTrace;
+                exceptionMsg = condition + "\n" + stackTrace;
             }
         }
 
@@ -365,6 +368,7 @@ namespace Assets.Scripts
 
         private void OnDestroy()
         {
+            Application.logMessageReceived -= HandleException;
             if (_advertisementController != null)
             {
                 _advertisementController.DestroyInterstitial();

@@ -282,10 +282,10 @@ namespace Assets.Scripts.Player
         {
             if (jump)
             {
-                // Jumps are refused mid-air, while already jumping and while dead; Jump plays its
-                // sound even when refused.
+                // Jumps are refused mid-air, while already jumping and while dead, without a sound.
                 if (_jump || !_characterController.isGrounded || _dead)
                     return;
+                SoundManagerController.instance.PlaySound(Sounds.Jump);
                 _jump = true;
                 startJumpY = this._transform.position.y;
                 center = _characterController.center;
@@ -329,12 +329,12 @@ namespace Assets.Scripts.Player
         {
             if (!_dead)
             {
+                // Saves the capsule size before shrinking it, so ScaleCapsuleForAlive can restore
+                // it; mid-jump or mid-slide that is the size saved when the jump or slide began.
+                center = _jump ? center : _slide ? slideCenter : _characterController.center;
+                height = _jump ? height : _slide ? slideHeight : _characterController.height;
                 _jump = false;
                 _dead = true;
-                // Saves the capsule size before shrinking it, so ScaleCapsuleForAlive can restore
-                // it.
-                center = _characterController.center;
-                height = _characterController.height;
 
                 _characterController.height = height / 2.1f;
                 _characterController.center = new Vector3(center.x, 1.2f, center.z);
@@ -787,7 +787,6 @@ namespace Assets.Scripts.Player
                 return;
             }
             ScaleCapsuleForJump(true);
-            SoundManagerController.instance.PlaySound(Sounds.Jump);
         }
 
         public void Slide()
@@ -928,9 +927,7 @@ namespace Assets.Scripts.Player
                 if (go != null)
                 {
                     var e = Instantiate(go, position, Quaternion.identity) as GameObject;
-                    // The quaternion components are set directly and are not normalised, so these
-                    // values do not mean a 90 degree angle.
-                    e.transform.rotation = new Quaternion(90, 0, 0, 0);
+                    e.transform.rotation = Quaternion.Euler(90, 0, 0);
                     e.transform.localScale = new Vector3(.1f, .1f, .1f);
                 }
             }
@@ -944,7 +941,7 @@ namespace Assets.Scripts.Player
                 if (FailEffect != null)
                 {
                     var e = Instantiate(FailEffect, position, Quaternion.identity) as GameObject;
-                    e.transform.rotation = new Quaternion(90, 0, 0, 0);
+                    e.transform.rotation = Quaternion.Euler(90, 0, 0);
                     e.transform.localScale = new Vector3(.1f, .1f, .1f);
                 }
             }

@@ -36,10 +36,12 @@ namespace Assets.Scripts.Player
 		void Update()
 		{
 		    
-			// A rotation request is handled on the next frame by starting the damping coroutine.
+			// A rotation request is handled on the next frame by starting the damping coroutine,
+			// in place of one still running.
 			if (rotation)
 			{
 				rotation = false;
+				StopAllCoroutines();
 				StartCoroutine(ChangeRotationDamping());
 			}
 		}

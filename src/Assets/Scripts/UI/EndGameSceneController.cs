@@ -46,7 +46,8 @@ namespace Assets.Scripts.UI
                 return;
             }
 
-            ModalPanel.SetActive(true);
+            // The modal panel offers the first item, so it shows only when that item is enabled.
+            ModalPanel.SetActive(settings.PromoItems[0].Enabled);
             for(int i=0; i<settings.PromoItems.Count; i++)
             {
                 PromoItem item = settings.PromoItems[i];

@@ -38,8 +38,8 @@ namespace Assets.Scripts.UI
             }
             else
             {
-                // One promo item is picked; if it is disabled, the button keeps its scene image
-                // and text and packageName stays unset.
+                // One promo item is picked; if it is disabled, the button, its text and the retry
+                // text are hidden.
                 int rndIndex = Utility.GetRandom(settings.PromoItems.Count);
                 PromoItem item = settings.PromoItems[rndIndex];
 
@@ -48,6 +48,12 @@ namespace Assets.Scripts.UI
                     packageName = item.PackageName;
                     AppText.text = item.AppName;
                     AppButton.image.sprite = GetPromoSprite(item.GetImage());
+                }
+                else
+                {
+                    AppButton.gameObject.SetActive(false);
+                    AppText.gameObject.SetActive(false);
+                    TryText.gameObject.SetActive(false);
                 }
             }
         }

@@ -98,7 +98,6 @@ namespace Assets.Scripts.UI
             // The chosen level is saved to settings before the game restarts.
             GameManager.instance.Settings.LastLevel = Level;
 
-            SoundManagerController.instance.PlaySound(Sounds.Click);
             GameManager.instance.RestartGame();
         }
 

@@ -1,3 +1,4 @@
+using Assets.Scripts.Common;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -30,7 +31,7 @@ namespace Assets.Scripts.UI
         /// </summary>
         public override void onLeft()
         {
-            PlayButtonClick();
+            GameObject.FindGameObjectWithTag(ItemTags.GUI).GetComponent<GameGUIController>().ResumeButtonClick();
         }
 
         public override void onRight()

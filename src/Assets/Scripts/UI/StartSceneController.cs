@@ -33,11 +33,6 @@ namespace Assets.Scripts.UI
             {
                 MenuButtonClick();
             }
-            // The Menu key both opens the menu and quits, in that order, on the same frame.
-            if (Input.GetKey(KeyCode.Menu) == true)
-            {
-                Application.Quit();
-            }
         }
 
         public override void onLeft()

@@ -93,14 +93,23 @@ namespace Assets.Scripts.World
             {
 
                 Instantiate(prefabGameObject, new Vector3(start, x, z + 0.5f), prefabGameObject.transform.rotation);
+                // The coin just placed counts by its type: gold in iSimple, silver in iGold.
+                if(isSgimple)
+                {
+                    iSimple++;
+                }
+                else
+                {
+                    iGold++;
+                }
                 if (iItem > 10)
                 {
-                    // The first switch goes to silver on the left, and isSgimple is never set
-                    // back, so every later coin counts in iGold whatever its prefab.
+                    // The switch goes by turns to silver on the left and to gold on the right.
                     if (start == -0.7f)
                     {
                         start = 0.7f;
                         prefabGameObject = GoldCoinPrefab;
+                        isSgimple = true;
                     }
                     else
                     {
@@ -113,18 +122,10 @@ namespace Assets.Scripts.World
 
 
                 iItem++;
-                if(isSgimple)
-                {
-                    iSimple++;
-                }
-                else
-                {
-                    iGold++;
-                }
             }
 
-            // Replaces the maximum score with a count that weights the first 12 coins by 2 and all
-            // later ones by 1.
+            // Replaces the maximum score with a count that weights gold coins by 2 and silver ones
+            // by 1.
             GameManager.instance.Score.CurrentLevelMaxPoint = iSimple * 2 + iGold;
         }
         #endregion
