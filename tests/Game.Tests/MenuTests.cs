@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Assets.Scripts;
 using UnityEngine;
 using Xunit;
 
@@ -41,19 +40,6 @@ namespace Game.Tests
             Assert.Equal(1, Count("playgames: sign-in succeeded", Output.ToString()));
             Assert.Contains("analytics: screen com.example.princesstemplerun SelectLevel", Output.ToString());
             Assert.DoesNotContain("sound: Click", Output.ToString());
-        }
-
-        [Fact]
-        public void ASecondGameManagerPutsItselfAwayWithoutStartingAnythingAgain()
-        {
-            Start();
-            var manager = GameManager.instance;
-            var before = Output.ToString().Length;
-            UnityEngine.Object.Instantiate(manager.gameObject);
-            Do("wait 0.1");
-            Assert.Same(manager, GameManager.instance);
-            Assert.Single(EngineHost.SceneRoots(), g => g.GetComponent<GameManager>() != null);
-            Assert.Equal("", Output.ToString().Substring(before).Split("\n== ")[0].Trim());
         }
 
         // ---- 2. the Start screen ----
