@@ -31,7 +31,7 @@ public class ForestLevelCreator : BaseWorldCreator
         // As in the desert, any prefab in LandPrefabs can be picked.
         int index = Random.Range(0, LandPrefabs.Count);
         float scale = Random.Range(0.3f, 0.5f);
-        var tree = Instantiate(LandPrefabs[index], position, Quaternion.identity) as GameObject;
+        var tree = Instantiate(LandPrefabs[index], position, Quaternion.identity);
         tree.transform.localScale = new Vector3(scale, scale, scale);
         tree.AddComponent<RoadBlockController>();
     }
@@ -118,7 +118,7 @@ public class ForestLevelCreator : BaseWorldCreator
 
     private void CreateLeftRigthMoveBarrier(float z)
     {
-        var go = Instantiate(BarriersPrefabs[4], new Vector3(0.0f, 0.2f, z), Quaternion.identity) as GameObject;
+        var go = Instantiate(BarriersPrefabs[4], new Vector3(0.0f, 0.2f, z), Quaternion.identity);
         // Copies the prefab's scale, so the instance keeps the prefab's size.
         go.transform.localScale = BarriersPrefabs[4].transform.localScale;
         

@@ -115,7 +115,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 			return;
 		}
 		
-		var forward = Instantiate(ForwardPrefab, _position, ForwardPrefab.transform.rotation) as GameObject;
+		var forward = Instantiate(ForwardPrefab, _position, ForwardPrefab.transform.rotation);
 		forward.name = String.Format("Forward_{0}", i);
 		BlockController bc = forward.GetComponent<BlockController>();
 		bc.Direction = _direction;
@@ -158,7 +158,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 			return;
 		}
 		
-		var forToLeft = Instantiate(TurnPrefab, _position, ForwardPrefab.transform.rotation) as GameObject;
+		var forToLeft = Instantiate(TurnPrefab, _position, ForwardPrefab.transform.rotation);
 		forToLeft.name = String.Format("ForwardToLeft_{0}", i);
 		BlockController bc = forToLeft.GetComponent<BlockController>();
 		bc.Direction = _direction;
@@ -184,7 +184,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 			return;
 		}
 		
-		var rToForward = Instantiate(TurnPrefab, _position, ForwardPrefab.transform.rotation) as GameObject;
+		var rToForward = Instantiate(TurnPrefab, _position, ForwardPrefab.transform.rotation);
 		rToForward.name = String.Format("ForwardToRight_{0}", i);
 		BlockController bc = rToForward.GetComponent<BlockController>();
 		bc.Direction = _direction;
@@ -210,7 +210,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 			return;
 		}
 		
-		var forward = Instantiate(TurnPrefab, _position, ForwardPrefab.transform.rotation) as GameObject;
+		var forward = Instantiate(TurnPrefab, _position, ForwardPrefab.transform.rotation);
 		forward.name = String.Format("LeftToForward_{0}", i);
 		BlockController bc = forward.GetComponent<BlockController>();
 		bc.Direction = _direction;
@@ -235,7 +235,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 			return;
 		}
 		
-		var forward = Instantiate(TurnPrefab, _position, ForwardPrefab.transform.rotation) as GameObject;
+		var forward = Instantiate(TurnPrefab, _position, ForwardPrefab.transform.rotation);
 		forward.name = String.Format("RightToForward_{0}", i);
 		BlockController bc = forward.GetComponent<BlockController>();
 		bc.Direction = _direction;
@@ -261,7 +261,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 			return;
 		}
 		
-		var forHorizontalLeft = Instantiate(ForwardPrefab, _position, ForwardPrefab.transform.rotation) as GameObject;
+		var forHorizontalLeft = Instantiate(ForwardPrefab, _position, ForwardPrefab.transform.rotation);
 		forHorizontalLeft.name = String.Format("LeftHorizontal_{0}", i);
 		BlockController bc = forHorizontalLeft.GetComponent<BlockController>();
 		bc.Direction = _direction;
@@ -292,7 +292,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 			return;
 		}
 		
-		var forHorinzotalRight = Instantiate(ForwardPrefab, _position, ForwardPrefab.transform.rotation) as GameObject;
+		var forHorinzotalRight = Instantiate(ForwardPrefab, _position, ForwardPrefab.transform.rotation);
 		forHorinzotalRight.name = String.Format("RightHorizontal_{0}", i);
 		BlockController bc = forHorinzotalRight.GetComponent<BlockController>();
 		bc.Direction = _direction;
@@ -311,7 +311,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 	}
 	
 	private void CreateFinish(float rotate) {	
-		var end = Instantiate(FinishPrefab, _position, Quaternion.Euler(new Vector3(0, rotate, 0))) as GameObject;
+		var end = Instantiate(FinishPrefab, _position, Quaternion.Euler(new Vector3(0, rotate, 0)));
 		end.name = String.Format("End");
 	}
 	
@@ -331,7 +331,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 			{
 				position.x = _position.x + i;
 				
-				var goldCoins = Instantiate(GoldCoinPrefab, position, GoldCoinPrefab.transform.rotation) as GameObject;
+				var goldCoins = Instantiate(GoldCoinPrefab, position, GoldCoinPrefab.transform.rotation);
 			}
 		}
 	}
@@ -358,7 +358,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 					var position = _position;
 					position.x = _position.x + k * 2;
 					position.z = _position.z + j * 2;
-					var box = Instantiate(BoxPrefab, position, BoxPrefab.transform.rotation) as GameObject;
+					var box = Instantiate(BoxPrefab, position, BoxPrefab.transform.rotation);
 				}
 			}
 		}

@@ -27,7 +27,7 @@ public class SnowLevelCreator : BaseWorldCreator {
 	
 	private void CreateTree(Vector3 position) {
 		int index = UnityEngine.Random.Range(0, LandPrefabs.Count);
-		GameObject stone = Instantiate(LandPrefabs[index], position, Quaternion.identity) as GameObject;
+		GameObject stone = Instantiate(LandPrefabs[index], position, Quaternion.identity);
 		// Every tree gets a RoadBlockController; the returned reference is not used.
 		RoadBlockController rbc = stone.AddComponent<RoadBlockController>();
 	}

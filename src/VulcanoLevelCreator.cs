@@ -27,7 +27,7 @@ public class VulcanoLevelCreator : BaseWorldCreator {
 		int index = UnityEngine.Random.Range(0, LandPrefabs.Count);
 		// The float Range includes both ends, so scale falls between 0.5 and 1.
 		float scale = UnityEngine.Random.Range(0.5f, 1);
-		GameObject stone = Instantiate(LandPrefabs[index], position, Quaternion.identity) as GameObject;
+		GameObject stone = Instantiate(LandPrefabs[index], position, Quaternion.identity);
 		stone.transform.localScale = new Vector3(scale, scale, scale);
 		RoadBlockController rbc = stone.AddComponent<RoadBlockController>();
 	}

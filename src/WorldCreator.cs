@@ -51,7 +51,7 @@ public class WorldCreator : MonoBehaviour
         for (int i = 2; i < zMax; i = i + 2)
         {
             Instantiate(RoadPrefab,
-                new Vector3(0, 0.02f, (float)i),
+                new Vector3(0, 0.02f, i),
                 RoadPrefab.transform.rotation);
         }
     }
@@ -271,8 +271,8 @@ public class WorldCreator : MonoBehaviour
         float xRightEnd = 7f;
         for (int i = 2; i < zMax; i = i + 2)
         {
-            float zStart = (float)i - 0.5f;
-            float zEnd = (float)i + 0.5f;
+            float zStart = i - 0.5f;
+            float zEnd = i + 0.5f;
             CreateRock(new Vector3
                  (UnityEngine.Random.Range(xLeft, xLeftEnd), 0, UnityEngine.Random.Range(zStart, zEnd)));
             CreateRock(new Vector3(UnityEngine.Random.Range(xRight, xRightEnd), 0, UnityEngine.Random.Range(zStart, zEnd)));
@@ -299,8 +299,8 @@ public class WorldCreator : MonoBehaviour
         float xRightEnd = 4f;
         for (int i = 2; i < zMax; i = i + 2)
         {
-            float zStart = (float)i - 0.5f;
-            float zEnd = (float)i + 0.5f;
+            float zStart = i - 0.5f;
+            float zEnd = i + 0.5f;
             CreateTree(new Vector3
                  (UnityEngine.Random.Range(xLeft, xLeftEnd), 0, UnityEngine.Random.Range(zStart, zEnd)));
             CreateTree(new Vector3(UnityEngine.Random.Range(xRight, xRightEnd), 0, UnityEngine.Random.Range(zStart, zEnd)));
@@ -332,7 +332,7 @@ public class WorldCreator : MonoBehaviour
         for (int i = 1; i < zMax; i = i + 2)
         {
             Instantiate(currentCoinPrefab,
-               new Vector3(initMove, moveVariable, (float)i + 0.5f),
+               new Vector3(initMove, moveVariable, i + 0.5f),
                currentCoinPrefab.transform.rotation);
             if (counter > 10)
             {
@@ -367,8 +367,8 @@ public class WorldCreator : MonoBehaviour
         float xRightEnd = 4f;
         for (int i = 2; i < zMax; i = i + 2)
         {
-            float zStart = (float)i - 0.5f;
-            float zEnd = (float)i + 0.5f;
+            float zStart = i - 0.5f;
+            float zEnd = i + 0.5f;
             CreateCactus(new Vector3
                  (UnityEngine.Random.Range(xLeft, xLeftEnd), 0, UnityEngine.Random.Range(zStart, zEnd)));
             CreateCactus(new Vector3(UnityEngine.Random.Range(xRight, xRightEnd), 0, UnityEngine.Random.Range(zStart, zEnd)));

@@ -180,8 +180,8 @@ namespace Assets.Scripts
                     {
                         // Coins are raised 3 units above the lane point and keep the prefab's own
                         // rotation.
-                        var coinRight = (GameObject)Instantiate(CoinPrefab, coordinateRight + new Vector3(0, 3f, 0),
-                                                                CoinPrefab.transform.rotation);
+                        var coinRight = Instantiate(CoinPrefab, coordinateRight + new Vector3(0, 3f, 0),
+                                                    CoinPrefab.transform.rotation);
                         coinRight.name = "Right Coin 1";
                         // The coin is tracked so it goes with the segment, and it is counted
                         // toward the level maximum.
@@ -191,8 +191,8 @@ namespace Assets.Scripts
                     else
                     {
                         var live = _liveItem ? Utility.GetRandom(100) > 90 : false;
-                        var coinMiddle = (GameObject)Instantiate(CoinPrefab, coordinate + new Vector3(0, 3f, 0),
-                                                                 CoinPrefab.transform.rotation);
+                        var coinMiddle = Instantiate(CoinPrefab, coordinate + new Vector3(0, 3f, 0),
+                                                     CoinPrefab.transform.rotation);
                         coinMiddle.name = "Middle Coin 1";
                         Childs.Add(coinMiddle);
                         _coinsCount++;
@@ -204,8 +204,8 @@ namespace Assets.Scripts
                     Utility.GetRandom(100);
                     if (Utility.GetRandom(100) > 50)
                     {
-                        var coinLeft = (GameObject)Instantiate(CoinPrefab, coordinateLeft + new Vector3(0, 3f, 0),
-                                                               CoinPrefab.transform.rotation);
+                        var coinLeft = Instantiate(CoinPrefab, coordinateLeft + new Vector3(0, 3f, 0),
+                                                   CoinPrefab.transform.rotation);
                         coinLeft.name = "Left Coin 2";
                         Childs.Add(coinLeft);
                         _coinsCount++;
@@ -213,8 +213,8 @@ namespace Assets.Scripts
                     else
                     {
                         var live = _liveItem ? Utility.GetRandom(100) > 90 : false;
-                        var coinRight = (GameObject)Instantiate(CoinPrefab, coordinateRight + new Vector3(0, 3f, 0),
-                                                                CoinPrefab.transform.rotation);
+                        var coinRight = Instantiate(CoinPrefab, coordinateRight + new Vector3(0, 3f, 0),
+                                                    CoinPrefab.transform.rotation);
                         coinRight.name = "Right Coin 2";
                         Childs.Add(coinRight);
                         _coinsCount++;
@@ -225,8 +225,8 @@ namespace Assets.Scripts
                     Utility.GetRandom(100);
                     if (Utility.GetRandom(100) > 50)
                     {
-                        var coinLeft = (GameObject)Instantiate(CoinPrefab, coordinateLeft + new Vector3(0, 3f, 0),
-                                                               CoinPrefab.transform.rotation);
+                        var coinLeft = Instantiate(CoinPrefab, coordinateLeft + new Vector3(0, 3f, 0),
+                                                   CoinPrefab.transform.rotation);
                         coinLeft.name = "Left Coin 3";
                         Childs.Add(coinLeft);
                         _coinsCount++;
@@ -234,8 +234,8 @@ namespace Assets.Scripts
                     else
                     {
                         var live = _liveItem ? Utility.GetRandom(100) > 60 : false;
-                        var coinMiddle = (GameObject)Instantiate(CoinPrefab, coordinate + new Vector3(0, 3f, 0),
-                                                                 CoinPrefab.transform.rotation);
+                        var coinMiddle = Instantiate(CoinPrefab, coordinate + new Vector3(0, 3f, 0),
+                                                     CoinPrefab.transform.rotation);
                         coinMiddle.name = "Middle Coin 3";
                         Childs.Add(coinMiddle);
                         _coinsCount++;
@@ -247,24 +247,24 @@ namespace Assets.Scripts
                     // at all.
                     if (Utility.GetRandom(100) > 50)
                     {
-                        var coinLeft = (GameObject)Instantiate(CoinPrefab, coordinateLeft + new Vector3(0, 3f, 0),
-                                                               CoinPrefab.transform.rotation);
+                        var coinLeft = Instantiate(CoinPrefab, coordinateLeft + new Vector3(0, 3f, 0),
+                                                   CoinPrefab.transform.rotation);
                         coinLeft.name = "Left Coin 0";
                         Childs.Add(coinLeft);
                         _coinsCount++;
                     }
                     if (Utility.GetRandom(100) > 50)
                     {
-                        var coinRight = (GameObject)Instantiate(CoinPrefab, coordinateRight + new Vector3(0, 3f, 0),
-                                                                CoinPrefab.transform.rotation);
+                        var coinRight = Instantiate(CoinPrefab, coordinateRight + new Vector3(0, 3f, 0),
+                                                    CoinPrefab.transform.rotation);
                         coinRight.name = "Right Coin 0";
                         Childs.Add(coinRight);
                         _coinsCount++;
                     }
                     if (Utility.GetRandom(100) > 50)
                     {
-                        var coinMiddle = (GameObject)Instantiate(CoinPrefab, coordinate + new Vector3(0, 3f, 0),
-                                                                 CoinPrefab.transform.rotation);
+                        var coinMiddle = Instantiate(CoinPrefab, coordinate + new Vector3(0, 3f, 0),
+                                                     CoinPrefab.transform.rotation);
                         coinMiddle.name = "Middle Coin 0";
                         Childs.Add(coinMiddle);
                         _coinsCount++;

@@ -26,7 +26,7 @@ namespace Assets.Scripts.Common
             {
                 prefabQueue = new PrefabQueue();
 
-                var prefab = GameObject.Instantiate(prefabToClone, position, prefabToClone.transform.rotation) as GameObject;              
+                var prefab = GameObject.Instantiate(prefabToClone, position, prefabToClone.transform.rotation);              
                 // Drops the "(Clone)" suffix Unity appends.
                 prefab.name = prefabToClone.name;
 

@@ -926,7 +926,7 @@ namespace Assets.Scripts.Player
                 var go = HitEffects[n];
                 if (go != null)
                 {
-                    var e = Instantiate(go, position, Quaternion.identity) as GameObject;
+                    var e = Instantiate(go, position, Quaternion.identity);
                     e.transform.rotation = Quaternion.Euler(90, 0, 0);
                     e.transform.localScale = new Vector3(.1f, .1f, .1f);
                 }
@@ -940,7 +940,7 @@ namespace Assets.Scripts.Player
             {
                 if (FailEffect != null)
                 {
-                    var e = Instantiate(FailEffect, position, Quaternion.identity) as GameObject;
+                    var e = Instantiate(FailEffect, position, Quaternion.identity);
                     e.transform.rotation = Quaternion.Euler(90, 0, 0);
                     e.transform.localScale = new Vector3(.1f, .1f, .1f);
                 }

@@ -34,7 +34,7 @@ namespace Assets.Scripts.UI
 
                 for (int i = 0; i < 3; i++)
                 {
-                    GameObject button = Instantiate(LevelButtonPrefab) as GameObject;
+                    GameObject button = Instantiate(LevelButtonPrefab);
                     button.transform.SetParent(transform, false);
                     button.transform.localScale = new Vector3(1, 1, 1);
 

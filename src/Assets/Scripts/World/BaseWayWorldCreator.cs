@@ -210,7 +210,7 @@ namespace Assets.Scripts.World
         private void Forward(int i)
         {       
             _position.z = _position.z + stepZ;
-            var go = Instantiate(ForwardPrefab, _position, Quaternion.identity) as GameObject;
+            var go = Instantiate(ForwardPrefab, _position, Quaternion.identity);
             go.name = $"Forward_{i}";
             var bc = go.GetComponent<BlockController>();
             bc.Direction = _direction;
@@ -254,7 +254,7 @@ namespace Assets.Scripts.World
         private void ForwardUp(int i)
         {
             _position.z = _position.z + stepZ;
-            var go = Instantiate(UpPrefab, _position, Quaternion.identity) as GameObject;
+            var go = Instantiate(UpPrefab, _position, Quaternion.identity);
             go.name = $"ForwardUp_{i}";
             var bc = go.GetComponent<BlockController>();
             bc.Direction = _direction;
@@ -270,7 +270,7 @@ namespace Assets.Scripts.World
         private void LeftUp(int i)
         {
             _position.x = _position.x - stepX;
-            var go = Instantiate(UpPrefab, _position, Quaternion.identity) as GameObject;
+            var go = Instantiate(UpPrefab, _position, Quaternion.identity);
             go.name = $"LeftUp_{i}";
             // Left pieces are turned -90 degrees and right pieces +90 about the vertical axis so
             // the prefab's forward faces along the running direction.
@@ -286,7 +286,7 @@ namespace Assets.Scripts.World
         private void RightUp(int i)
         {
             _position.x = _position.x + stepX;
-            var go = Instantiate(UpPrefab, _position, Quaternion.identity) as GameObject;
+            var go = Instantiate(UpPrefab, _position, Quaternion.identity);
             go.name = $"RightUp_{i}";
             go.transform.Rotate(Vector3.up, 90);
             var bc = go.GetComponent<BlockController>();
@@ -301,7 +301,7 @@ namespace Assets.Scripts.World
         private void ForwardToLeft(int i)
         {
             _position.z = _position.z + stepZ;
-            var go = Instantiate(TurnPrefab, _position, Quaternion.identity) as GameObject;
+            var go = Instantiate(TurnPrefab, _position, Quaternion.identity);
             go.name = $"ForwardToLeft_{i}";
             go.transform.Rotate(Vector3.up, -90);
             var bc = go.GetComponent<BlockController>();
@@ -331,7 +331,7 @@ namespace Assets.Scripts.World
         private void ForwardToRight(int i)
         {
             _position.z = _position.z + stepZ;
-            var go = Instantiate(TurnPrefab, _position, Quaternion.identity) as GameObject;
+            var go = Instantiate(TurnPrefab, _position, Quaternion.identity);
             go.name = $"ForwardToRight_{i}";
             var bc = go.GetComponent<BlockController>();
             bc.Direction = _direction;
@@ -359,7 +359,7 @@ namespace Assets.Scripts.World
         private void LeftToForward(int i)
         {
             _position.x = _position.x - stepX;
-            var go = Instantiate(TurnPrefab, _position, Quaternion.identity) as GameObject;
+            var go = Instantiate(TurnPrefab, _position, Quaternion.identity);
             go.name = $"LeftToForward_{i}";
             var bc = go.GetComponent<BlockController>();
             bc.Direction = _direction;
@@ -382,7 +382,7 @@ namespace Assets.Scripts.World
         private void RightToForward(int i)
         {
             _position.x = _position.x + stepX;
-            var go = Instantiate(TurnPrefab, _position, Quaternion.identity) as GameObject;
+            var go = Instantiate(TurnPrefab, _position, Quaternion.identity);
             go.name = $"RightToForward_{i}";
             var bc = go.GetComponent<BlockController>();
             bc.Direction = _direction;
@@ -404,7 +404,7 @@ namespace Assets.Scripts.World
         private void LeftHorizontal(int i)
         {
             _position.x = _position.x - stepX;
-            var go = Instantiate(ForwardPrefab, _position, Quaternion.identity) as GameObject;
+            var go = Instantiate(ForwardPrefab, _position, Quaternion.identity);
             go.name = $"LeftHorizontal_{i}";
             go.transform.Rotate(Vector3.up, -90);
             var bc = go.GetComponent<BlockController>();
@@ -432,7 +432,7 @@ namespace Assets.Scripts.World
         private void RightHorizontal(int i)
         {
             _position.x = _position.x + stepX;
-            var go = Instantiate(ForwardPrefab, _position, Quaternion.identity) as GameObject;
+            var go = Instantiate(ForwardPrefab, _position, Quaternion.identity);
             go.name = $"RightHorizontal_{i}";
             go.transform.Rotate(Vector3.up, 90);
             var bc = go.GetComponent<BlockController>();
@@ -487,7 +487,7 @@ namespace Assets.Scripts.World
                 default:
                     break;
             }
-            var go = Instantiate(FinishPrefab, _position, Quaternion.identity) as GameObject;
+            var go = Instantiate(FinishPrefab, _position, Quaternion.identity);
             var bc = go.GetComponent<BlockController>();
             bc.Direction = _directionPrevius;
             go.name = "Finish";
@@ -542,7 +542,7 @@ namespace Assets.Scripts.World
                 for (float i = _position.z - 1.2f; i < _position.z + 1.2f; i++)
                 {
                     pos.z = i;
-                    var coin = Instantiate(go, pos, Quaternion.identity) as GameObject;
+                    var coin = Instantiate(go, pos, Quaternion.identity);
                     blockController.AddChild(coin);
                     if (isGold)
                     {
@@ -563,7 +563,7 @@ namespace Assets.Scripts.World
                 for (float i = _position.x - 1.2f; i < _position.x + 1.2f; i++)
                 {
                     pos.x = i;
-                    var coin = Instantiate(go, pos, Quaternion.identity) as GameObject;
+                    var coin = Instantiate(go, pos, Quaternion.identity);
                     blockController.AddChild(coin);
                 }
             }
