@@ -312,16 +312,15 @@ public class HexagonWorldCreator : MonoBehaviour {
 	
 	private void CreateFinish(float rotate) {	
 		var end = Instantiate(FinishPrefab, _position, Quaternion.Euler(new Vector3(0, rotate, 0)));
-		end.name = String.Format("End");
+		end.name = "End";
 	}
 	
 	/// <summary>
 	/// Places a 3 by 3 grid of gold coins at height 1, in three rows ahead of the tile and three
-	/// columns across it; the path cursor is left as it is. levelCoins is never read.
+	/// columns across it; the path cursor is left as it is.
 	/// </summary>
 	void CreateCoins()
 	{
-		float levelCoins = 10;
 		var position = _position;
 		position.y = + 1;
 		for(int j = 0; j < 3; j++)
@@ -331,7 +330,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 			{
 				position.x = _position.x + i;
 				
-				var goldCoins = Instantiate(GoldCoinPrefab, position, GoldCoinPrefab.transform.rotation);
+				Instantiate(GoldCoinPrefab, position, GoldCoinPrefab.transform.rotation);
 			}
 		}
 	}
@@ -358,7 +357,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 					var position = _position;
 					position.x = _position.x + k * 2;
 					position.z = _position.z + j * 2;
-					var box = Instantiate(BoxPrefab, position, BoxPrefab.transform.rotation);
+					Instantiate(BoxPrefab, position, BoxPrefab.transform.rotation);
 				}
 			}
 		}

@@ -28,8 +28,8 @@ public class SnowLevelCreator : BaseWorldCreator {
 	private void CreateTree(Vector3 position) {
 		int index = UnityEngine.Random.Range(0, LandPrefabs.Count);
 		GameObject stone = Instantiate(LandPrefabs[index], position, Quaternion.identity);
-		// Every tree gets a RoadBlockController; the returned reference is not used.
-		RoadBlockController rbc = stone.AddComponent<RoadBlockController>();
+		// Every tree gets a RoadBlockController.
+		stone.AddComponent<RoadBlockController>();
 	}
 	
 	private void CreateBorders() {

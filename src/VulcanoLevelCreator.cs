@@ -29,7 +29,7 @@ public class VulcanoLevelCreator : BaseWorldCreator {
 		float scale = UnityEngine.Random.Range(0.5f, 1);
 		GameObject stone = Instantiate(LandPrefabs[index], position, Quaternion.identity);
 		stone.transform.localScale = new Vector3(scale, scale, scale);
-		RoadBlockController rbc = stone.AddComponent<RoadBlockController>();
+		stone.AddComponent<RoadBlockController>();
 	}
 	
 	private void CreateBorders() {

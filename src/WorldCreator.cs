@@ -192,21 +192,21 @@ public class WorldCreator : MonoBehaviour
 
     private void CreateFullSmall(float z)
     {
-        GameObject g = Instantiate(RoadBlockPrefabs[2],
+        Instantiate(RoadBlockPrefabs[2],
          new Vector3(0.7f, 0, z),
          RoadBlockPrefabs[2].transform.rotation);
     }
 
     private void CreateLeftSmall(float z)
     {
-        GameObject g = Instantiate(RoadBlockPrefabs[3],
+        Instantiate(RoadBlockPrefabs[3],
          new Vector3(-0.2f, 0, z),
          RoadBlockPrefabs[3].transform.rotation);
     }
 
     private void CreateRightSmall(float z)
     {
-        GameObject g = Instantiate(RoadBlockPrefabs[3],
+        Instantiate(RoadBlockPrefabs[3],
          new Vector3(0.7f, 0f, z),
          RoadBlockPrefabs[3].transform.rotation);
     }
@@ -231,7 +231,7 @@ public class WorldCreator : MonoBehaviour
     {
         // Moving rocks spawn with no rotation, ignoring the prefab's own, and 0.6 below road
         // level.
-        GameObject g = Instantiate(RoadBlockPrefabs[8],
+        Instantiate(RoadBlockPrefabs[8],
          new Vector3(0, -0.60f, z),
          Quaternion.identity);
     }
@@ -247,14 +247,14 @@ public class WorldCreator : MonoBehaviour
 
     private void CreateLeftRigthMoveRockBarrier(float z)
     {
-        GameObject g = Instantiate(RoadBlockPrefabs[10],
+        Instantiate(RoadBlockPrefabs[10],
           new Vector3(-0.6f, 0f, z),
           Quaternion.identity);
     }
 
     private void CreateBrokenTreeBarrier(float z)
     {
-        GameObject g = Instantiate(RoadBlockPrefabs[11],
+        Instantiate(RoadBlockPrefabs[11],
             new Vector3(0.2f, 0.02f, z),
             RoadBlockPrefabs[11].transform.rotation);
     }

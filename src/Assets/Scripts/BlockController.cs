@@ -77,8 +77,7 @@ namespace Assets.Scripts
             var coordinateLeft = StartCoordinate + new Vector3(-COINS_STEP, 0f, 0);
             var coordinateRight = StartCoordinate + new Vector3(COINS_STEP, 0f, 0);
 
-            var result = 0;
-            result = CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, false, 40);
+            CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, false, 40);
         }
 
         private void EnemyForwardToLeft()
@@ -89,7 +88,7 @@ namespace Assets.Scripts
             var coordinateLeft = StartCoordinate + new Vector3(0, 0, -COINS_STEP);
             var coordinateRight = StartCoordinate + new Vector3(0, 0, COINS_STEP);
 
-            var result = CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, true, 65);
+            CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, true, 65);
         }
 
         private void EnemyForwardToRight()
@@ -101,7 +100,7 @@ namespace Assets.Scripts
             var coordinateLeft = StartCoordinate + new Vector3(0, 0, COINS_STEP);
             var coordinateRight = StartCoordinate + new Vector3(0, 0, -COINS_STEP);
 
-            var result = CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, true, 65);
+            CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, true, 65);
         }
 
         private void EnemyLeftToForward()
@@ -111,7 +110,7 @@ namespace Assets.Scripts
             var coordinate = StartCoordinate + new Vector3(0, 0, TileLenght / 2f);
             var coordinateLeft = StartCoordinate + new Vector3(-COINS_STEP, 0f, TileLenght / 2f);
             var coordinateRight = StartCoordinate + new Vector3(COINS_STEP, 0f, TileLenght / 2f);
-            var result = CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, false, 55);
+            CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, false, 55);
         }
 
         private void EnemyRightToForward()
@@ -119,7 +118,7 @@ namespace Assets.Scripts
             var coordinate = StartCoordinate + new Vector3(0, 0, TileLenght / 2f);
             var coordinateLeft = StartCoordinate + new Vector3(-COINS_STEP, 0f, TileLenght / 2f);
             var coordinateRight = StartCoordinate + new Vector3(COINS_STEP, 0f, TileLenght / 2f);
-            var result = CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, false, 55);
+            CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, false, 55);
         }
 
         private void EnemyRightHorizontal()
@@ -127,7 +126,7 @@ namespace Assets.Scripts
             var coordinate = StartCoordinate + new Vector3(ENEMY_START, 0, 0);
             var coordinateLeft = StartCoordinate + new Vector3(0, 0, COINS_STEP);
             var coordinateRight = StartCoordinate + new Vector3(0, 0, -COINS_STEP);
-            var result = CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, true, 45);
+            CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, true, 45);
         }
 
         private void EnemyLeftHorizontal()
@@ -135,7 +134,7 @@ namespace Assets.Scripts
             var coordinate = StartCoordinate - new Vector3(ENEMY_START, 0, 0);
             var coordinateLeft = StartCoordinate + new Vector3(0, 0, -COINS_STEP);
             var coordinateRight = StartCoordinate + new Vector3(0, 0, COINS_STEP);
-            var result = CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, true, 45);
+            CreateOneEnemy(coordinateLeft, coordinate, coordinateRight, true, 45);
         }
 
         /// <summary>
