@@ -33,7 +33,7 @@ public class LanguageManager : MonoBehaviour {
         // A language with no entries falls back to Eng.
         if (!_texts.Any())
         {
-            LoadDictionary("Eng");
+            LoadDictionary(Languages.Eng);
         }
     }
 
@@ -91,7 +91,7 @@ public class LanguageManager : MonoBehaviour {
     /// </summary>
     public int GetFontSize(int originalFontSize)
     {
-        if (_currentLanguage == "Rus" || _currentLanguage == "Fra")
+        if (_currentLanguage == Languages.Rus || _currentLanguage == Languages.Fra)
         {
             return (int)(originalFontSize * 0.65);
         }

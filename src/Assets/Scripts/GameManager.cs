@@ -99,21 +99,21 @@ namespace Assets.Scripts
             // A difficulty other than the three listed reports nothing.
             if (Settings.Difficulty == Difficulties.Normal)
             {
-                Social.ReportScore(points, "LEADERBOARD_NORMAL_ID", delegate(bool success) {
+                Social.ReportScore(points, GameConstants.leaderboard_leader_board_normal, delegate(bool success) {
                 });
             }
             else
             {
                 if (Settings.Difficulty == Difficulties.Easy)
                 {
-                    Social.ReportScore(points, "LEADERBOARD_EASY_ID", delegate(bool success) {
+                    Social.ReportScore(points, GameConstants.leaderboard_leader_board_easy, delegate(bool success) {
                 });
                 }
                 else
                 {
                     if (Settings.Difficulty == Difficulties.Hard)
                     {
-                        Social.ReportScore(points, "LEADERBOARD_HARD_ID", delegate(bool success) {
+                        Social.ReportScore(points, GameConstants.leaderboard_leader_board_hard, delegate(bool success) {
                         });
                     }
                 }
@@ -124,20 +124,20 @@ namespace Assets.Scripts
         {
             if (Settings.Difficulty == Difficulties.Normal)
             {
-                PlayGamesPlatform.Instance.ShowLeaderboardUI("LEADERBOARD_NORMAL_ID");
+                PlayGamesPlatform.Instance.ShowLeaderboardUI(GameConstants.leaderboard_leader_board_normal);
             }
             else
             {
                 if (Settings.Difficulty == Difficulties.Easy)
                 {
-                    PlayGamesPlatform.Instance.ShowLeaderboardUI("LEADERBOARD_EASY_ID");
+                    PlayGamesPlatform.Instance.ShowLeaderboardUI(GameConstants.leaderboard_leader_board_easy);
                 
                 }
                 else
                 {
                     if (Settings.Difficulty == Difficulties.Hard)
                     {
-                        PlayGamesPlatform.Instance.ShowLeaderboardUI("LEADERBOARD_HARD_ID");
+                        PlayGamesPlatform.Instance.ShowLeaderboardUI(GameConstants.leaderboard_leader_board_hard);
                     }
                 }
             }

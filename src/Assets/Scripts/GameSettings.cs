@@ -174,11 +174,11 @@ namespace Assets.Scripts
             }
             try
             {
-                Language = PlayerPrefs.GetString(Settings.Language, "Eng");
+                Language = PlayerPrefs.GetString(Settings.Language, Languages.Eng);
             }
             catch (Exception)
             {
-                Language = "Eng";
+                Language = Languages.Eng;
             }
             // Must run after _maxLevel is loaded, because the list is sized by it.
             LoadLevelResults();

@@ -558,7 +558,7 @@ namespace Assets.Scripts.Player
                     case PlayerLine.Left:
                         // On corner blocks the lanes lie along z, 2.5 apart; which side counts as
                         // Left depends on whether the corner bends right or left.
-                        pos = currentBlock.transform.position.z + 2.5f*((currentBlock.Direction == Direction.ForwardToRight) ? 1 : -1);
+                        pos = currentBlock.transform.position.z + ROW_LENGHT*((currentBlock.Direction == Direction.ForwardToRight) ? 1 : -1);
                         break;
 
                     case PlayerLine.Middle:
@@ -566,7 +566,7 @@ namespace Assets.Scripts.Player
                         break;
 
                     case PlayerLine.Right:
-                        pos = currentBlock.transform.position.z + 2.5f * ((currentBlock.Direction == Direction.ForwardToRight) ? -1 : 1);
+                        pos = currentBlock.transform.position.z + ROW_LENGHT * ((currentBlock.Direction == Direction.ForwardToRight) ? -1 : 1);
                         break;
                 }
                 _transform.position = new Vector3(this._transform.position.x, this._transform.position.y, pos);
@@ -580,7 +580,7 @@ namespace Assets.Scripts.Player
                     case PlayerLine.Left:
                         // On blocks that turn back to forward, the lanes lie along x, with Left at
                         // minus 2.5 and Right at plus 2.5.
-                        pos = currentBlock.transform.position.x - 2.5f;
+                        pos = currentBlock.transform.position.x - ROW_LENGHT;
                         break;
 
                     case PlayerLine.Middle:
@@ -588,7 +588,7 @@ namespace Assets.Scripts.Player
                         break;
 
                     case PlayerLine.Right:
-                        pos = currentBlock.transform.position.x + 2.5f;
+                        pos = currentBlock.transform.position.x + ROW_LENGHT;
                         break;
                 }
                 _transform.position = new Vector3(pos, this._transform.position.y, this._transform.position.z);
@@ -658,7 +658,7 @@ namespace Assets.Scripts.Player
                 switch (_rotateLine)
                 {
                     case PlayerLine.Left:
-                        pos = currentBlock.transform.position.z + 2.5f * ((currentBlock.Direction == Direction.ForwardToRight) ? 1 : -1);
+                        pos = currentBlock.transform.position.z + ROW_LENGHT * ((currentBlock.Direction == Direction.ForwardToRight) ? 1 : -1);
                         break;
 
                     case PlayerLine.Middle:
@@ -666,7 +666,7 @@ namespace Assets.Scripts.Player
                         break;
 
                     case PlayerLine.Right:
-                        pos = currentBlock.transform.position.z + 2.5f * ((currentBlock.Direction == Direction.ForwardToRight) ? -1 : 1);
+                        pos = currentBlock.transform.position.z + ROW_LENGHT * ((currentBlock.Direction == Direction.ForwardToRight) ? -1 : 1);
                         break;
                 }
                 _transform.position = new Vector3(this._transform.position.x, this._transform.position.y, pos);
@@ -678,7 +678,7 @@ namespace Assets.Scripts.Player
                 switch (_rotateLine)
                 {
                     case PlayerLine.Left:
-                        pos = currentBlock.transform.position.x - 2.5f;
+                        pos = currentBlock.transform.position.x - ROW_LENGHT;
                         break;
 
                     case PlayerLine.Middle:
@@ -686,7 +686,7 @@ namespace Assets.Scripts.Player
                         break;
 
                     case PlayerLine.Right:
-                        pos = currentBlock.transform.position.x + 2.5f;
+                        pos = currentBlock.transform.position.x + ROW_LENGHT;
                         break;
                 }
                 _transform.position = new Vector3(pos, this._transform.position.y, this._transform.position.z);

@@ -263,36 +263,36 @@ namespace Assets.Scripts.UI
             SoundManagerController.instance.PlaySound(Sounds.Click);
             // The language code is stored in settings and also loaded at once, so the dropdowns
             // below rebuild with the new dictionary.
-            GameManager.instance.Settings.Language = "Eng";
-            LanguageManager.instance.LoadDictionary("Eng");
+            GameManager.instance.Settings.Language = Languages.Eng;
+            LanguageManager.instance.LoadDictionary(Languages.Eng);
             ReloadDropDowns();
         }
         public void RusLangSelect()
         {
             SoundManagerController.instance.PlaySound(Sounds.Click);
-            GameManager.instance.Settings.Language = "Rus";
-            LanguageManager.instance.LoadDictionary("Rus");
+            GameManager.instance.Settings.Language = Languages.Rus;
+            LanguageManager.instance.LoadDictionary(Languages.Rus);
             ReloadDropDowns();
         }
         public void FraLangSelect()
         {
             SoundManagerController.instance.PlaySound(Sounds.Click);
-            GameManager.instance.Settings.Language = "Fra";
-            LanguageManager.instance.LoadDictionary("Fra");
+            GameManager.instance.Settings.Language = Languages.Fra;
+            LanguageManager.instance.LoadDictionary(Languages.Fra);
             ReloadDropDowns();
         }
         public void EspLangSelect()
         {
             SoundManagerController.instance.PlaySound(Sounds.Click);
-            GameManager.instance.Settings.Language = "Esp";
-            LanguageManager.instance.LoadDictionary("Esp");
+            GameManager.instance.Settings.Language = Languages.Esp;
+            LanguageManager.instance.LoadDictionary(Languages.Esp);
             ReloadDropDowns();
         }
         public void GerLangSelect()
         {
             SoundManagerController.instance.PlaySound(Sounds.Click);
-            GameManager.instance.Settings.Language = "Ger";
-            LanguageManager.instance.LoadDictionary("Ger");
+            GameManager.instance.Settings.Language = Languages.Ger;
+            LanguageManager.instance.LoadDictionary(Languages.Ger);
             ReloadDropDowns();
         }
     }

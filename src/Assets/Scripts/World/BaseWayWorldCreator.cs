@@ -43,8 +43,8 @@ namespace Assets.Scripts.World
         private int _levelLength = 30;
 
         /// <summary>
-        /// These constants are not read; the loops compare countForward and countHorizontal against
-        /// a literal 6 instead.
+        /// A straight run longer than FORWARD_MAX turns or climbs next, and a sideways run longer
+        /// than HORIZONTAL_MAX turns back forward.
         /// </summary>
         private const int FORWARD_MAX = 6;
         private const int HORIZONTAL_MAX = 6;
@@ -222,7 +222,7 @@ namespace Assets.Scripts.World
             var r = GetRandom(2);
             // Either a coin flip or a run over 6 forces a turn or ramp; countForward is only reset
             // here, so ramps add to the run without ending it.
-            if (r == 0 || countForward > 6)
+            if (r == 0 || countForward > FORWARD_MAX)
             {
                 countForward = 0;
                 r = GetRandom(3);
@@ -416,7 +416,7 @@ namespace Assets.Scripts.World
             var r = GetRandom(2);
             // The sideways run ends on a coin flip or after more than 6 extra pieces, and the
             // counter is shared with the right-hand runs.
-            if (r == 1 || countHorizontal > 6)
+            if (r == 1 || countHorizontal > HORIZONTAL_MAX)
             {
                 _direction = Direction.LeftToForward;
                 countHorizontal = 0;
@@ -442,7 +442,7 @@ namespace Assets.Scripts.World
             CreateBox(i, bc);
             CreateStepBlock();
             var r = GetRandom(2);
-            if (r == 1 || countHorizontal > 6)
+            if (r == 1 || countHorizontal > HORIZONTAL_MAX)
             {
                 _direction = Direction.RightToForward;
                 countHorizontal = 0;
