@@ -30,9 +30,9 @@ public class DesertLevelCreator : BaseWorldCreator
         // The upper bound is exclusive for ints, so every LandPrefabs entry can be chosen.
         int index = Random.Range(0, LandPrefabs.Count);
         float scale = 1.0f;
-        var tree = Instantiate(LandPrefabs[index], position, Quaternion.identity);
-        tree.transform.localScale = new Vector3(scale, scale, scale);
-        tree.AddComponent<RoadBlockController>();
+        var cactus = Instantiate(LandPrefabs[index], position, Quaternion.identity);
+        cactus.transform.localScale = new Vector3(scale, scale, scale);
+        cactus.AddComponent<RoadBlockController>();
     }
 
     private void CreateBorders()

@@ -184,9 +184,9 @@ public class HexagonWorldCreator : MonoBehaviour {
 			return;
 		}
 		
-		var rToForward = Instantiate(TurnPrefab, _position, ForwardPrefab.transform.rotation);
-		rToForward.name = String.Format("ForwardToRight_{0}", i);
-		BlockController bc = rToForward.GetComponent<BlockController>();
+		var forToRight = Instantiate(TurnPrefab, _position, ForwardPrefab.transform.rotation);
+		forToRight.name = String.Format("ForwardToRight_{0}", i);
+		BlockController bc = forToRight.GetComponent<BlockController>();
 		bc.Direction = _direction;
 		CreateCoins();
 		

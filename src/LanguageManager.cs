@@ -56,11 +56,11 @@ public class LanguageManager : MonoBehaviour {
         {
             if (item.Attribute("id").Value.Equals(language))
             {
-                var prefabs = item.Elements();
+                var texts = item.Elements();
 
-                foreach (var prefab in prefabs)
+                foreach (var text in texts)
                 {
-                    _texts.Add(prefab.Attribute("id").Value, prefab.Attribute("value").Value); 
+                    _texts.Add(text.Attribute("id").Value, text.Attribute("value").Value); 
                 }
             }
         }

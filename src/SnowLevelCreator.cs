@@ -27,9 +27,9 @@ public class SnowLevelCreator : BaseWorldCreator {
 	
 	private void CreateTree(Vector3 position) {
 		int index = UnityEngine.Random.Range(0, LandPrefabs.Count);
-		GameObject stone = Instantiate(LandPrefabs[index], position, Quaternion.identity);
+		GameObject tree = Instantiate(LandPrefabs[index], position, Quaternion.identity);
 		// Every tree gets a RoadBlockController.
-		stone.AddComponent<RoadBlockController>();
+		tree.AddComponent<RoadBlockController>();
 	}
 	
 	private void CreateBorders() {

@@ -210,7 +210,7 @@ namespace UnityGameApp
                 GameManager.instance.Score.IncreasePoints();
                 Destroy(collision.gameObject);
             }
-            if (collision.gameObject.tag == ItemTags.EnemytItem)
+            if (collision.gameObject.tag == ItemTags.EnemyItem)
             {
                 GameManager.instance.Score.DecreaseLive();
                 Destroy(collision.gameObject);

@@ -10,7 +10,7 @@ namespace Assets.Scripts.Common
     {
         public static string GoldPointItem = "GoldPointItem";
         public static string SilverPointItem = "SilverPointItem";
-        public static string EnemytItem = "EnemyItem";
+        public static string EnemyItem = "EnemyItem";
         public static string LiveItem = "LiveItem";
         public static string FinishItem = "FinishItem";
         public static string Player = "Player";

@@ -175,13 +175,13 @@ namespace Assets.Scripts.Common
                 return;
             }
             var deleteObject = _tiles[0];
-            var position = deleteObject.transform;
+            var tileTransform = deleteObject.transform;
             // Skips deletion while the player stands within the oldest tile's x range and its z
             // span; it is retried on the next scheduled delete.
-            if (position.position.x - TileLenght/2 <= _playerTransform.position.x
-                && position.position.x + TileLenght/2 >= _playerTransform.position.x
-                && position.position.z + TileLenght >= _playerTransform.position.z
-                && position.position.z <= _playerTransform.position.z)
+            if (tileTransform.position.x - TileLenght/2 <= _playerTransform.position.x
+                && tileTransform.position.x + TileLenght/2 >= _playerTransform.position.x
+                && tileTransform.position.z + TileLenght >= _playerTransform.position.z
+                && tileTransform.position.z <= _playerTransform.position.z)
             {
                 return;
             }

@@ -858,7 +858,7 @@ namespace Assets.Scripts.Player
                 return;
             }
 
-            if (hit.gameObject.tag == ItemTags.Ground || hit.gameObject.tag == ItemTags.EnemytItem)
+            if (hit.gameObject.tag == ItemTags.Ground || hit.gameObject.tag == ItemTags.EnemyItem)
             {
                 if (!_dead)
                 {
@@ -866,7 +866,7 @@ namespace Assets.Scripts.Player
                     if (!_cover || hit.gameObject.tag == ItemTags.Ground)
                     {
                         SoundManagerController.instance.PlaySound(Sounds.Dead);
-                        ShowFailEffect(hit.gameObject.tag == ItemTags.EnemytItem
+                        ShowFailEffect(hit.gameObject.tag == ItemTags.EnemyItem
                             ? hit.gameObject.transform.position
                             : _transform.position);
                         ScaleCapsuleForDead();
@@ -893,7 +893,7 @@ namespace Assets.Scripts.Player
                         }
                     }
                     // Enemy items are destroyed even when cover absorbed the hit.
-                    if (hit.gameObject.tag == ItemTags.EnemytItem)
+                    if (hit.gameObject.tag == ItemTags.EnemyItem)
                     {
                         Destroy(hit.gameObject);
                     }

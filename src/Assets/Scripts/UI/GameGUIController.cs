@@ -43,7 +43,7 @@ namespace Assets.Scripts.UI
         private int points;
         private int live;
 
-        private PlayerController _heroController;
+        private PlayerController _playerController;
         public GameObject RewardVideoPanel;
 
         void Start()
@@ -65,7 +65,7 @@ namespace Assets.Scripts.UI
             GameObject[] array = GameObject.FindGameObjectsWithTag(ItemTags.Player);
             // At least one object must carry the player tag; with none, FirstOrDefault yields null
             // and GetComponent throws.
-            _heroController = array.FirstOrDefault().GetComponent<PlayerController>();
+            _playerController = array.FirstOrDefault().GetComponent<PlayerController>();
 
             SoundButtonOn.gameObject.SetActive(GameManager.instance.Settings.SoundMode == SoundMode.SoundOn);
             SoundButtonOff.gameObject.SetActive(GameManager.instance.Settings.SoundMode == SoundMode.SoundOff);
@@ -195,7 +195,7 @@ namespace Assets.Scripts.UI
             MusicManagerController.instance.StartPlayMusic();
             GameManager.instance.Settings.ShowHelp = HelpToggle.isOn;
             GameManager.instance.State = GameState.Running;
-            _heroController.StartMove();
+            _playerController.StartMove();
         }
 
         public void SkipButtonClick()
@@ -228,27 +228,27 @@ namespace Assets.Scripts.UI
 
         public void JumpButtonClick()
         {
-            _heroController.Jump();
+            _playerController.Jump();
         }
 
         public void TurnLeftButtonClick()
         {
-            _heroController.Left();
+            _playerController.Left();
         }
 
         public void TurnRighButtonClick()
         {
-            _heroController.Right();
+            _playerController.Right();
         }
 
         public void StepLeftButtonClick()
         {
-            _heroController.TurnLeft();
+            _playerController.TurnLeft();
         }
 
         public void StepRighButtonClick()
         {
-            _heroController.TurnRight();
+            _playerController.TurnRight();
         }
 
         /// <summary>
@@ -258,7 +258,7 @@ namespace Assets.Scripts.UI
         {
             if (Input.touchCount > 0 && Input.touches[0].phase == TouchPhase.Began)
             {
-                _heroController.Tap();
+                _playerController.Tap();
             }
 
             if (Input.GetKey(KeyCode.Escape))
@@ -277,22 +277,22 @@ namespace Assets.Scripts.UI
         /// </summary>
         public void onLeft()
         {
-            _heroController.Left();
+            _playerController.Left();
         }
 
         public void onRight()
         {
-            _heroController.Right();
+            _playerController.Right();
         }
 
         public void onUp()
         {
-            _heroController.Jump();
+            _playerController.Jump();
         }
 
         public void onDown()
         {
-            _heroController.Slide();
+            _playerController.Slide();
         }
 
         public void ShowDeadText()

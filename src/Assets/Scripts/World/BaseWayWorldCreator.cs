@@ -93,10 +93,10 @@ namespace Assets.Scripts.World
                 // Cycles through the materials by level, e.g. level 7 with 3 materials gives index
                 // 1; an empty list throws and is swallowed, leaving the prefab unchanged.
                 var index = GameManager.instance.Score.Level % Materials.Count;
-                var material = ForwardPrefab.transform.FindChild("RoadQuard");
-                if (material != null)
+                var road = ForwardPrefab.transform.FindChild("RoadQuard");
+                if (road != null)
                 {
-                    material.gameObject.GetComponent<Renderer>().material = Materials[index];
+                    road.gameObject.GetComponent<Renderer>().material = Materials[index];
                 }
             }
             catch (Exception) { }
@@ -498,7 +498,7 @@ namespace Assets.Scripts.World
         private void CreateCoins(BlockController blockController)
         {
             float start = 0.0f;
-            GameObject go = null;
+            GameObject coinPrefab = null;
             // Range(0, 200) gives 0..199: above 150 no coins (49 of 200), 76..150 gold, 0..75
             // silver.
             var r = UnityEngine.Random.Range(0, 200);
@@ -511,11 +511,11 @@ namespace Assets.Scripts.World
 
             if (r > 75)
             {
-                go = GoldCoinPrefab;
+                coinPrefab = GoldCoinPrefab;
             }
             else
             {
-                go = SilverCoinPrefab;
+                coinPrefab = SilverCoinPrefab;
                 isGold = false;
             }
 
@@ -542,7 +542,7 @@ namespace Assets.Scripts.World
                 for (float i = _position.z - 1.2f; i < _position.z + 1.2f; i++)
                 {
                     pos.z = i;
-                    var coin = Instantiate(go, pos, Quaternion.identity);
+                    var coin = Instantiate(coinPrefab, pos, Quaternion.identity);
                     blockController.AddChild(coin);
                     if (isGold)
                     {
@@ -563,7 +563,7 @@ namespace Assets.Scripts.World
                 for (float i = _position.x - 1.2f; i < _position.x + 1.2f; i++)
                 {
                     pos.x = i;
-                    var coin = Instantiate(go, pos, Quaternion.identity);
+                    var coin = Instantiate(coinPrefab, pos, Quaternion.identity);
                     blockController.AddChild(coin);
                 }
             }

@@ -80,27 +80,27 @@ namespace Assets.Scripts.World
 
         private void CreateCoins()
         {
-            float x = 0.7f;
+            float height = 0.7f;
             float start = 0.0f;
             int iItem = 0;
-            int iSimple = 0;
-            int iGold = 0;
-            bool isSgimple = true;
+            int goldCount = 0;
+            int silverCount = 0;
+            bool isGold = true;
             var prefabGameObject = GoldCoinPrefab;
             // One coin every 2 units starting at z 1.5; each run of 12 coins switches lane and
             // type.
             for (int z = 1; z < maxZ; z = z + 2)
             {
 
-                Instantiate(prefabGameObject, new Vector3(start, x, z + 0.5f), prefabGameObject.transform.rotation);
-                // The coin just placed counts by its type: gold in iSimple, silver in iGold.
-                if(isSgimple)
+                Instantiate(prefabGameObject, new Vector3(start, height, z + 0.5f), prefabGameObject.transform.rotation);
+                // The coin just placed counts by its type.
+                if(isGold)
                 {
-                    iSimple++;
+                    goldCount++;
                 }
                 else
                 {
-                    iGold++;
+                    silverCount++;
                 }
                 if (iItem > 10)
                 {
@@ -109,13 +109,13 @@ namespace Assets.Scripts.World
                     {
                         start = 0.7f;
                         prefabGameObject = GoldCoinPrefab;
-                        isSgimple = true;
+                        isGold = true;
                     }
                     else
                     {
                         start = -0.7f;
                         prefabGameObject = SilverCoinPrefab;
-                        isSgimple = false;
+                        isGold = false;
                     }
                     iItem = 0;
                 }
@@ -126,7 +126,7 @@ namespace Assets.Scripts.World
 
             // Replaces the maximum score with a count that weights gold coins by 2 and silver ones
             // by 1.
-            GameManager.instance.Score.CurrentLevelMaxPoint = iSimple * 2 + iGold;
+            GameManager.instance.Score.CurrentLevelMaxPoint = goldCount * 2 + silverCount;
         }
         #endregion
 

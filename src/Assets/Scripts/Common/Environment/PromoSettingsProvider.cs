@@ -71,11 +71,11 @@ namespace Assets.Scripts.Common.Environment
             {
                 try
                 {
-                    var actualAnswer = XDocument.Parse(File.ReadAllText(filePath));
+                    var document = XDocument.Parse(File.ReadAllText(filePath));
 
-                    var names = actualAnswer.Descendants("application");
+                    var applications = document.Descendants("application");
 
-                    foreach (var xElement in names)
+                    foreach (var xElement in applications)
                     {
                         if (xElement.Attribute("id").Value.Equals(_packageName))
                         {
