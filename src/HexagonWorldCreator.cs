@@ -322,7 +322,7 @@ public class HexagonWorldCreator : MonoBehaviour {
 	void CreateCoins()
 	{
 		var position = _position;
-		position.y = + 1;
+		position.y = 1;
 		for(int j = 0; j < 3; j++)
 		{
 			position.z +=  1;
